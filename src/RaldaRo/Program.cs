@@ -1,0 +1,21 @@
+namespace RaldaRo
+{
+	using System;
+	using System.Windows.Forms;
+	using Galvonia.DordaDex.GUI.RaldaRo;
+
+	static class Program
+	{
+		/// <summary>
+		/// The main entry point for the application.
+		/// </summary>
+		[STAThread]
+		static void Main()
+		{
+			// Both calls must come before any window is created.
+			Application.EnableVisualStyles();
+			Application.SetCompatibleTextRenderingDefault(false);
+			Application.Run(new MainForm());
+		}
+	}
+}
