@@ -55,7 +55,7 @@ namespace Galvonia.MenucardExport.Lib
 		// Zero-padded octal digits filling the field but for its closing NUL.
 		private static void WriteOctal(byte[] header, int offset, int length, long value)
 		{
-			WriteText(header, offset, length - 1, Convert.ToString(value, 8).PadLeft(length - 1, '0'));
+			WriteText(header, offset, length, Convert.ToString(value, 8).PadLeft(length - 1, '0') + "\0");
 		}
 	}
 }
