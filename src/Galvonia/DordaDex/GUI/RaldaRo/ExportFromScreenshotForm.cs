@@ -43,7 +43,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 		{
 			using (var ofd = new OpenFileDialog())
 			{
-				if (!string.IsNullOrEmpty(originalFile ))
+				if (!string.IsNullOrEmpty(originalFile))
 				{
 					ofd.InitialDirectory = Path.GetDirectoryName(originalFile);
 				}
@@ -81,7 +81,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 				{
 					// Height over width must be 7/5 within 0.00001, e.g. 500 wide needs 700 high;
 					// a mismatch only warns, and the image is still accepted.
-					if (Math.Abs( ((double)img.Height)/(double)img.Width - 7.0 / 5.0) > 0.00001)
+					if (Math.Abs((double)img.Height / img.Width - 7.0 / 5.0) > 0.00001)
 						MessageBox.Show(this, "The ratio of the height to the width of the screenshot should be 7:5.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					edPngFile.Text = file;
 				}
@@ -131,7 +131,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 			byte[] b = File.ReadAllBytes(pngFile);
 			tarWriter.AddFile("menucard.png", b);
 			byte[] fileContents;
-			if (!string.IsNullOrEmpty(blyFile.Trim() ))
+			if (!string.IsNullOrEmpty(blyFile.Trim()))
 			{
 				byte[] b2 = File.ReadAllBytes(blyFile);
 				tarWriter.AddFile(Path.GetFileName(blyFile), b2);
