@@ -128,17 +128,13 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 		{
 			// The image is always stored as "menucard.png"; the layout keeps its own file name.
 			var tarWriter = new TarWriter();
-			byte[] b = File.ReadAllBytes(pngFile);
-			tarWriter.AddFile("menucard.png", b);
-			byte[] fileContents;
+			tarWriter.AddFile("menucard.png", File.ReadAllBytes(pngFile));
 			if (!string.IsNullOrEmpty(blyFile.Trim()))
 			{
-				byte[] b2 = File.ReadAllBytes(blyFile);
-				tarWriter.AddFile(Path.GetFileName(blyFile), b2);
+				tarWriter.AddFile(Path.GetFileName(blyFile), File.ReadAllBytes(blyFile));
 			}
 			// All entries must be added before AddEnd; the finished tar is then gzipped.
-			fileContents = Utils.GzipBytes(tarWriter.AddEnd());
-			File.WriteAllBytes(fileName, fileContents);
+			File.WriteAllBytes(fileName, Utils.GzipBytes(tarWriter.AddEnd()));
 		}
 
 		private void btnUseThis_Click(object sender, EventArgs e)
