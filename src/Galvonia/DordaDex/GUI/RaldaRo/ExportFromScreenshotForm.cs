@@ -102,7 +102,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 			btnUseThis.Enabled = btnExportAs.Enabled = !string.IsNullOrEmpty(edPngFile.Text) && !string.IsNullOrEmpty(edBlyFile.Text);
 		}
 
-		private void btnExport_Click(object sender, EventArgs e)
+		private void btnExportAs_Click(object sender, EventArgs e)
 		{
 			using (var dlg = new SaveFileDialog())
 			{
@@ -257,7 +257,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 			this.btnExportAs.TabIndex = 7;
 			this.btnExportAs.Text = "Convert To...";
 			this.btnExportAs.UseVisualStyleBackColor = true;
-			this.btnExportAs.Click += new System.EventHandler(this.btnExport_Click);
+			this.btnExportAs.Click += new System.EventHandler(this.btnExportAs_Click);
 			// 
 			// label1
 			// 
