@@ -114,11 +114,11 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 					try
 					{
 						ExportMemFile(edBlyFile.Text, edPngFile.Text, dlg.FileName);
-						MessageBox.Show(this, "Mem file exported successfully.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+						MessageBox.Show(this, "Mem file exported successfully.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 					}
 					catch (Exception ex)
 					{
-						MessageBox.Show(this, string.Format("Unable to export - {0}.", ex.Message), base.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						MessageBox.Show(this, string.Format("Unable to export - {0}.", ex.Message), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
@@ -150,7 +150,7 @@ namespace Galvonia.DordaDex.GUI.RaldaRo
 			catch (Exception ex)
 			{
 				isExported = false;
-				MessageBox.Show(this, string.Format("Unable to export - {0}.", ex.Message), base.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(this, string.Format("Unable to export - {0}.", ex.Message), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
